@@ -1,0 +1,39 @@
+using GLET_DataLayer.Utilities;
+using System;
+using System.Collections.Generic;
+using System.Configuration;
+using System.Net.Http;
+using System.Web.Http;
+using GLET_DataLayer.Repositories;
+using GLET_DataLayer.Models;
+using GLET_WebApi.Models;
+namespace GLET_WebApi.Controllers
+{
+    public class RegisterController : ApiController
+    {
+        [AcceptVerbs("POST", "GET")]
+        public IHttpActionResult Register(LUser user)
+        {
+            string conno = ConfigurationManager.ConnectionStrings["conn"].ConnectionString;
+            SqlConnectionFactory db = new SqlConnectionFactory(conno);
+            RUser rU = new RUser(db);
+            Dictionary<string, object> dict = new Dictionary<string, object>();
+            try
+            {
+                rU.UpdateUser(user);
+                return Ok(true);
+            }
+            catch (Exception ex)
+            {
+                return Ok(ex);
+            }
+
+        }
+
+        [HttpGet]
+        public IHttpActionResult GetAll()
+        {
+            return Ok();
+        }
+    }
+}
