@@ -1,7 +1,6 @@
 using GLET_DataLayer.Models;
 using GLET_DataLayer.Repositories;
 using GLET_DataLayer.Utilities;
-using GLET_WebApi.Models;
 using System;
 using System.Collections.Generic;
 using System.Configuration;

@@ -90,9 +90,9 @@ namespace GLET_WebApi.Controllers
                 int Row = 2, Colname = 10, ColLE_ID = 12, ColOwnership = 13;
                 foreach (LEOwnership item in lstLEOwnership)
                 {
-                    fields.SetField(" topmostSubform[0].Page1[0].Part1Table[0].Row" + Row + "[0].p1-t" + Colname + "[0]", item.le_parent_name);
-                    fields.SetField(" topmostSubform[0].Page1[0].Part1Table[0].Row" + Row + "[0].p1-t" + ColLE_ID + "[0]", item.le_id.ToString());
-                    fields.SetField(" topmostSubform[0].Page1[0].Part1Table[0].Row" + Row + "[0].p1-t" + ColOwnership + "[0]", item.ownership);
+                    fields.SetField("topmostSubform[0].Page1[0].Part1Table[0].Row" + Row + "[0].p1-t" + Colname + "[0]", item.le_parent_name);
+                    fields.SetField("topmostSubform[0].Page1[0].Part1Table[0].Row" + Row + "[0].p1-t" + ColLE_ID + "[0]", item.le_id.ToString());
+                    fields.SetField("topmostSubform[0].Page1[0].Part1Table[0].Row" + Row + "[0].p1-t" + ColOwnership + "[0]", item.ownership);
                     Row = Row + 1;
                     Colname += 5;
                     ColLE_ID += 5;
@@ -111,7 +111,7 @@ namespace GLET_WebApi.Controllers
                 HttpContext.Current.Response.ClearHeaders();
                 HttpContext.Current.Response.ContentType = "application/pdf";
                 HttpContext.Current.Response.AppendHeader("Content-Disposition", "attachment; filename=" + _filename);
-                HttpContext.Current.Response.TransmitFile(_destinationName);
+                HttpContext.Current.Response.WriteFile(_destinationName);
                 HttpContext.Current.Response.End();
                 HttpContext.Current.Response.Flush();
                 HttpContext.Current.Response.Clear();

@@ -5,7 +5,6 @@ using System.Net.Http;
 using System.Web.Http;
 using GLET_DataLayer.Repositories;
 using GLET_DataLayer.Models;
-using GLET_WebApi.Models;
 
 namespace GLET_WebApi.Controllers
 {

@@ -1,0 +1,1 @@
+<%@ Application Codebehind="Global.asax.cs" Inherits="GLET_WebApi.WebApiApplication" Language="C#" %>
