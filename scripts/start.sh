@@ -1,9 +1,10 @@
 #!/bin/bash
 # Starts the program on http://localhost:8080 and runs until stopped (Ctrl-C): PostgreSQL on 127.0.0.1 (the glet
 # role and database, with GLET_DataLayer/schema.sql, are created when missing; GLET_FRESH_DB=1 makes the database
-# anew), fastcgi-mono-server4 serving src/ on 127.0.0.1:9000, and nginx in front of it. Build src/ first.
+# anew), fastcgi-mono-server4 serving src/ (built first) on 127.0.0.1:9000, and nginx in front of it.
 set -e
 root=$(cd "$(dirname "$0")/.." && pwd)
+dotnet build -nologo -v q "$root/src/GLET_WebApi.csproj"
 pg_ctlcluster 15 main start 2>/dev/null || true
 until pg_isready -q -h 127.0.0.1; do sleep 1; done
 sql() { runuser -u postgres -- psql -qtAc "$1"; }
