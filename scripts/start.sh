@@ -25,6 +25,8 @@ http {
   }
 }
 CONF
+trap 'kill $(jobs -p) 2>/dev/null' EXIT
+trap exit INT TERM
 fastcgi-mono-server4 /applications=/:"$root/src" /socket=tcp:127.0.0.1:9000 &
 nginx -p /tmp -c /tmp/glet-nginx.conf &
 wait
