@@ -21,13 +21,14 @@ insert into roles (role_name) values ('Admin'), ('Editor'), ('Viewer');
 create table users (user_id text primary key, first_name text, last_name text, email text,
   role_id int references roles, password text);
 
--- The periods are the distinct period_ids present; a null or empty period means the latest one.
+-- The periods are the distinct period_ids present; a null or empty period means the latest one (this month's
+-- when there is none yet).
 create view periods as
   select le_id, null::int hfm_id, period_id from legal_entity
   union select null, hfm_id, period_id from hfm_unit
   union select null, null, period_id from workbook;
 create function latest_period(p text) returns text language sql stable as
-  $$ select coalesce(nullif(p, ''), (select max(period_id) from periods)) $$;
+  $$ select coalesce(nullif(p, ''), (select max(period_id) from periods), to_char(now(), 'YYYY-MM')) $$;
 
 create function audit_row() returns trigger language plpgsql as $$
 declare r jsonb;

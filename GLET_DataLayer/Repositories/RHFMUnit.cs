@@ -48,7 +48,7 @@ namespace GLET_DataLayer.Repositories
             {
                 return c.ExecuteScalar<int>(@"insert into hfm_unit (hfm_id, period_id, hfm_name)
                     values (case when @hfm_id = 0 then nextval('hfm_unit_hfm_id_seq') else @hfm_id end,
-                    coalesce(latest_period(@period_id), to_char(now(), 'YYYY-MM')), @hfm_name)
+                    latest_period(@period_id), @hfm_name)
                     on conflict (hfm_id, period_id) do update set hfm_name = excluded.hfm_name returning hfm_id", hu);
             }
         }

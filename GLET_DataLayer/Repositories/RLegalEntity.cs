@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Linq;
 using Dapper;
 using GLET_DataLayer.Models;
@@ -18,40 +19,40 @@ namespace GLET_DataLayer.Repositories
 
         public List<LegalEntity> GetLEDashboard(string period)
         {
-            return Load("e.period_id = latest_period(@period)", new { period });
+            using (var c = scf.GetConnection())
+            {
+                return Load(c, "e.period_id = latest_period(@period)", new { period });
+            }
         }
 
         public LegalEntity GetLegalEntityByID(int le_id, string period_id)
         {
-            var le = Load("e.le_id = @le_id and e.period_id = latest_period(@period_id)", new { le_id, period_id }).FirstOrDefault();
-            if (le != null)
+            using (var c = scf.GetConnection())
             {
-                using (var c = scf.GetConnection())
+                var le = Load(c, "e.le_id = @le_id and e.period_id = latest_period(@period_id)", new { le_id, period_id }).FirstOrDefault();
+                if (le != null)
                 {
                     var row = (IDictionary<string, object>)c.QueryFirst<object>("select * from legal_entity where le_id = @le_id and period_id = @period_id", new { le.le_id, le.period_id });
-                    le.attributes = GetAttributes().ToDictionary(a => a.field_name, a => row[a.field_name] as string);
+                    le.attributes = Attributes(c).ToDictionary(a => a.field_name, a => row[a.field_name] as string);
                 }
+                return le;
             }
-            return le;
         }
 
         /// <summary>The legal entities that match the condition on e, each with its owners and HFM links.</summary>
-        private List<LegalEntity> Load(string where, object param)
+        private static List<LegalEntity> Load(IDbConnection c, string where, object param)
         {
-            using (var c = scf.GetConnection())
+            var les = c.Query<LegalEntity>("select e.* from legal_entity e where " + where + " order by e.le_id", param).ToList();
+            var owners = c.Query<LEOwnership>(@"select o.*, p.le_name le_parent_name from legal_entity e
+                join le_ownership o on o.le_id = e.le_id and o.period_id = e.period_id
+                left join legal_entity p on p.le_id = o.le_parent_id and p.period_id = o.period_id where " + where, param).ToList();
+            var hfms = c.Query<LEHFM>("select l.* from legal_entity e join le_hfm l on l.le_id = e.le_id and l.period_id = e.period_id where " + where, param).ToList();
+            foreach (var le in les)
             {
-                var les = c.Query<LegalEntity>("select e.* from legal_entity e where " + where + " order by e.le_id", param).ToList();
-                var owners = c.Query<LEOwnership>(@"select o.*, p.le_name le_parent_name from legal_entity e
-                    join le_ownership o on o.le_id = e.le_id and o.period_id = e.period_id
-                    left join legal_entity p on p.le_id = o.le_parent_id and p.period_id = o.period_id where " + where, param).ToList();
-                var hfms = c.Query<LEHFM>("select l.* from legal_entity e join le_hfm l on l.le_id = e.le_id and l.period_id = e.period_id where " + where, param).ToList();
-                foreach (var le in les)
-                {
-                    le.owners = owners.Where(o => o.le_id == le.le_id).ToList();
-                    le.hfm_units = hfms.Where(h => h.le_id == le.le_id).ToList();
-                }
-                return les;
+                le.owners = owners.Where(o => o.le_id == le.le_id).ToList();
+                le.hfm_units = hfms.Where(h => h.le_id == le.le_id).ToList();
             }
+            return les;
         }
 
         /// <summary>Inserts the LE when le_id is 0, else updates its row for the period (inserting it when missing).</summary>
@@ -62,7 +63,7 @@ namespace GLET_DataLayer.Repositories
                 var key = c.QueryFirst<LegalEntity>(@"insert into legal_entity
                     (le_id, period_id, le_name, address1, address2, city, state, zip, jurisdiction, status, segment, branch)
                     values (case when @le_id = 0 then nextval('legal_entity_le_id_seq') else @le_id end,
-                    coalesce(latest_period(@period_id), to_char(now(), 'YYYY-MM')), @le_name, @address1, @address2, @city,
+                    latest_period(@period_id), @le_name, @address1, @address2, @city,
                     @state, @zip, @jurisdiction, @status, @segment, @branch)
                     on conflict (le_id, period_id) do update set le_name = excluded.le_name, address1 = excluded.address1,
                     address2 = excluded.address2, city = excluded.city, state = excluded.state, zip = excluded.zip,
@@ -70,7 +71,7 @@ namespace GLET_DataLayer.Repositories
                     branch = excluded.branch returning le_id, period_id", le);
                 if (le.attributes != null)
                 {
-                    foreach (var a in GetAttributes().Where(a => le.attributes.ContainsKey(a.field_name)))
+                    foreach (var a in Attributes(c).Where(a => le.attributes.ContainsKey(a.field_name)))
                     {
                         c.Execute("update legal_entity set " + Quote(a.field_name) + " = @value where le_id = @le_id and period_id = @period_id",
                             new { value = le.attributes[a.field_name], key.le_id, key.period_id });
@@ -136,8 +137,13 @@ namespace GLET_DataLayer.Repositories
         {
             using (var c = scf.GetConnection())
             {
-                return c.Query<DynamicField>("select field_name from attribute order by field_name").ToList();
+                return Attributes(c);
             }
+        }
+
+        private static List<DynamicField> Attributes(IDbConnection c)
+        {
+            return c.Query<DynamicField>("select field_name from attribute order by field_name").ToList();
         }
 
         /// <summary>'Create' or 'Add' adds field_name as a text column of legal_entity; 'Delete' drops it.</summary>

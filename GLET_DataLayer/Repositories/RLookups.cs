@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Data;
 using System.Linq;
 using Dapper;
 using GLET_DataLayer.Models;
@@ -22,79 +23,97 @@ namespace GLET_DataLayer.Repositories
             this.scf = scf;
         }
 
-        private List<Lookup> Query(string sql, object param = null)
+        private static List<Lookup> Query(IDbConnection c, string sql, object param = null)
         {
-            using (var c = scf.GetConnection())
-            {
-                return c.Query<Lookup>(sql, param).ToList();
-            }
+            return c.Query<Lookup>(sql, param).ToList();
         }
 
         /// <summary>The periods, newest first; only those where the LE / HFM unit has a row when one is given.</summary>
         public List<Lookup> GetAllPeriods(int? le_id, int? hfm_id)
         {
-            return Query(@"select distinct period_id as value, period_id as label from periods
-                where (@le_id is null or le_id = @le_id) and (@hfm_id is null or hfm_id = @hfm_id) order by label desc", new { le_id, hfm_id });
+            using (var c = scf.GetConnection())
+            {
+                return Query(c, @"select distinct period_id as value, period_id as label from periods
+                    where (@le_id is null or le_id = @le_id) and (@hfm_id is null or hfm_id = @hfm_id) order by label desc", new { le_id, hfm_id });
+            }
         }
 
         /// <summary>The mapping dashboard's filter values.</summary>
         public DashboardLookup GetAdvancedFilter()
         {
-            const string distinct = "select distinct {0} as value, {0} as label from legal_entity where {0} is not null order by label";
-            return new DashboardLookup
+            using (var c = scf.GetConnection())
             {
-                jurisdiction = Query(string.Format(distinct, "jurisdiction")),
-                status = Query(string.Format(distinct, "status")),
-                segment = Query(string.Format(distinct, "segment")),
-                branch = Query(string.Format(distinct, "branch")),
-                hfm_unit = Query(LatestHFMs + "order by hfm_id, period_id desc"),
-                workbook = Query("select distinct on (workbook_id) workbook_id as value, workbook_name as label from workbook order by workbook_id, period_id desc")
-            };
+                const string distinct = "select distinct {0} as value, {0} as label from legal_entity where {0} is not null order by label";
+                return new DashboardLookup
+                {
+                    jurisdiction = Query(c, string.Format(distinct, "jurisdiction")),
+                    status = Query(c, string.Format(distinct, "status")),
+                    segment = Query(c, string.Format(distinct, "segment")),
+                    branch = Query(c, string.Format(distinct, "branch")),
+                    hfm_unit = Query(c, LatestHFMs + "order by hfm_id, period_id desc"),
+                    workbook = Query(c, "select distinct on (workbook_id) workbook_id as value, workbook_name as label from workbook order by workbook_id, period_id desc")
+                };
+            }
         }
 
         /// <summary>The period's other LEs (possible owners) and HFM units.</summary>
         public Dictionary<string, List<Lookup>> GetLELookups(int LE_ID, string PERIOD_ID)
         {
-            var param = new { LE_ID, period = PERIOD_ID };
-            return new Dictionary<string, List<Lookup>>
+            using (var c = scf.GetConnection())
             {
-                { "le", Query(PeriodLEs + " and le_id <> @LE_ID order by label", param) },
-                { "hfm", Query(PeriodHFMs, param) }
-            };
+                var param = new { LE_ID, period = PERIOD_ID };
+                return new Dictionary<string, List<Lookup>>
+                {
+                    { "le", Query(c, PeriodLEs + " and le_id <> @LE_ID order by label", param) },
+                    { "hfm", Query(c, PeriodHFMs, param) }
+                };
+            }
         }
 
         /// <summary>The period's workbooks and LEs.</summary>
         public Dictionary<string, List<Lookup>> GetHFMLookups(int HFM_ID, string PERIOD_ID)
         {
-            var param = new { period = PERIOD_ID };
-            return new Dictionary<string, List<Lookup>>
+            using (var c = scf.GetConnection())
             {
-                { "workbook", Query(PeriodWorkbooks, param) },
-                { "le", Query(PeriodLEs + " order by label", param) }
-            };
+                var param = new { period = PERIOD_ID };
+                return new Dictionary<string, List<Lookup>>
+                {
+                    { "workbook", Query(c, PeriodWorkbooks, param) },
+                    { "le", Query(c, PeriodLEs + " order by label", param) }
+                };
+            }
         }
 
         /// <summary>The HFM units.</summary>
         public List<Lookup> GetWorkbookLookups()
         {
-            return Query(LatestHFMs + "order by hfm_id, period_id desc");
+            using (var c = scf.GetConnection())
+            {
+                return Query(c, LatestHFMs + "order by hfm_id, period_id desc");
+            }
         }
 
         /// <summary>The LEs and HFM units that have audit rows.</summary>
         public Dictionary<string, List<Lookup>> GetTimelineLookup()
         {
-            return new Dictionary<string, List<Lookup>>
+            using (var c = scf.GetConnection())
             {
-                { "le", Query(LatestLEs + "where le_id in (select le_id from audit) order by le_id, period_id desc") },
-                { "hfm", Query(LatestHFMs + "where hfm_id in (select hfm_id from audit) order by hfm_id, period_id desc") }
-            };
+                return new Dictionary<string, List<Lookup>>
+                {
+                    { "le", Query(c, LatestLEs + "where le_id in (select le_id from audit) order by le_id, period_id desc") },
+                    { "hfm", Query(c, LatestHFMs + "where hfm_id in (select hfm_id from audit) order by hfm_id, period_id desc") }
+                };
+            }
         }
 
         /// <summary>The period's LEs that own another LE.</summary>
         public List<Lookup> GetHierarchyLELookups(string period)
         {
-            return Query(PeriodLEs + @" and exists (select 1 from le_ownership o
-                where o.le_parent_id = e.le_id and o.period_id = e.period_id) order by label", new { period });
+            using (var c = scf.GetConnection())
+            {
+                return Query(c, PeriodLEs + @" and exists (select 1 from le_ownership o
+                    where o.le_parent_id = e.le_id and o.period_id = e.period_id) order by label", new { period });
+            }
         }
     }
 }

@@ -30,7 +30,7 @@ namespace GLET_DataLayer.Repositories
             {
                 return c.ExecuteScalar<int>(@"insert into workbook (workbook_id, period_id, workbook_name)
                     values (case when @workbook_id = 0 then nextval('workbook_workbook_id_seq') else @workbook_id end,
-                    coalesce(latest_period(@period_id), to_char(now(), 'YYYY-MM')), @workbook_name)
+                    latest_period(@period_id), @workbook_name)
                     on conflict (workbook_id, period_id) do update set workbook_name = excluded.workbook_name returning workbook_id", wo).ToString();
             }
         }
