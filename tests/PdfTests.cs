@@ -1,5 +1,6 @@
 using System.Diagnostics;
 using System.IO;
+using System.Net;
 using Xunit;
 
 namespace GLET.Tests
@@ -23,6 +24,7 @@ namespace GLET.Tests
             Assert.Contains("Springfield, IL, 62701", text);
             Assert.Matches("Parent Holdings +" + sub1 + " +80", text);
             Assert.Matches("Parent Holdings +" + sub2 + " +55", text);
+            Assert.Equal(HttpStatusCode.InternalServerError, Api.Client.GetAsync("api/PDF/GetPDFByLEID?LeId=0&PeriodId=" + p).Result.StatusCode);
         }
     }
 }

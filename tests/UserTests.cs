@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Net.Http;
 using Xunit;
 
 namespace GLET.Tests
@@ -17,6 +18,8 @@ namespace GLET.Tests
             Assert.Equal("Janet", (string)Api.Get("api/UserManagement/CheckUser?username=jdoe")["first_name"]);
             Assert.Equal(Newtonsoft.Json.Linq.JTokenType.Null, Api.Get("api/UserManagement/CheckUser?username=nobody").Type);
             Assert.True((bool)Api.Get("api/UserManagement/ChangePassword?UserID=jdoe&Password=other"));
+            Assert.False((bool)Api.Get("api/UserManagement/ChangePassword?UserID=nobody&Password=other"));
+            Assert.Throws<HttpRequestException>(() => Api.Post("api/Register/Register", new { user_id = "jroe", role_id = 99 }));
         }
 
         [Fact]

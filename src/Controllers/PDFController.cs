@@ -29,11 +29,13 @@ namespace GLET_WebApi.Controllers
             ArrayList arrBenName = new ArrayList();
 
             StreamWriter sw = null;
+            PdfReader reader = null;
+            FileStream fs = null;
 
             try
             {
                 string srcFilename = HostingEnvironment.MapPath("~/Resources/sample.pdf");
-                PdfReader reader = new PdfReader(srcFilename);
+                reader = new PdfReader(srcFilename);
 
                 var _destinationName = HostingEnvironment.MapPath("~/Pdfs/");
                 string _filename = "Form851_" + LeId + "_" + PeriodId + ".pdf";
@@ -56,7 +58,7 @@ namespace GLET_WebApi.Controllers
                 File.Copy(srcFilename, _destinationName);
 
                 string outputFile = _destinationName;
-                FileStream fs = new FileStream(outputFile, FileMode.Create);
+                fs = new FileStream(outputFile, FileMode.Create);
                 PdfStamper stamper = new PdfStamper(reader, fs);
                 AcroFields fields = stamper.AcroFields;
 
@@ -118,12 +120,16 @@ namespace GLET_WebApi.Controllers
             }
             catch (Exception ex)
             {
-                return Ok();
+                return InternalServerError();
             }
             finally
             {
                 if (sw != null)
                     sw.Close();
+                if (fs != null)
+                    fs.Close();
+                if (reader != null)
+                    reader.Close();
             }
 
             return Ok();

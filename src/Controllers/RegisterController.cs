@@ -24,7 +24,7 @@ namespace GLET_WebApi.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(ex);
+                return InternalServerError();
             }
 
         }

@@ -47,7 +47,7 @@ namespace GLET_WebApi.Controllers
             string res = rU.ChangePassword(UserID, Password);
             Dictionary<string, object> dict = new Dictionary<string, object>();
 
-            return Ok(true);
+            return Ok(res == string.Empty);
         }
     }
 }
