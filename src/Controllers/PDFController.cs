@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Configuration;
 using System.IO;
+using System.Threading;
 using System.Web;
 using System.Web.Hosting;
 using System.Web.Http;
@@ -117,6 +118,11 @@ namespace GLET_WebApi.Controllers
                 HttpContext.Current.Response.End();
                 HttpContext.Current.Response.Flush();
                 HttpContext.Current.Response.Clear();
+            }
+            catch (ThreadAbortException)
+            {
+                // Response.End() ends the request by aborting the thread once the PDF is written: that is no failure.
+                Thread.ResetAbort();
             }
             catch (Exception ex)
             {
