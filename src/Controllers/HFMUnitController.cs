@@ -23,10 +23,7 @@ namespace GLET_WebApi.Controllers
             var connstring = ConfigurationManager.ConnectionStrings["conn"].ConnectionString;
             SqlConnectionFactory scf = new SqlConnectionFactory(connstring);
             RHFMUnit hfmUnitRepo = new RHFMUnit(scf);
-            List<HFMUnit> le = new List<HFMUnit>();
-            Dictionary<string, object> json = new Dictionary<string, object>();
-
-            le = hfmUnitRepo.GetHFMUnitDashboard(period_id);
+            List<HFMUnit> le = hfmUnitRepo.GetHFMUnitDashboard(period_id);
 
             return Ok(le);
         }
@@ -129,10 +126,7 @@ namespace GLET_WebApi.Controllers
             var connstring = ConfigurationManager.ConnectionStrings["conn"].ConnectionString;
             SqlConnectionFactory scf = new SqlConnectionFactory(connstring);
             RHFMUnit hfmUnitRepo = new RHFMUnit(scf);
-            Timeline hfmul = new Timeline();
-            Dictionary<string, object> json = new Dictionary<string, object>();
-
-            hfmul = hfmUnitRepo.GetHFMTimeline(hfm_id, start_date, end_date);
+            Timeline hfmul = hfmUnitRepo.GetHFMTimeline(hfm_id, start_date, end_date);
             return Ok(hfmul);
         }
 
@@ -146,10 +140,7 @@ namespace GLET_WebApi.Controllers
             var connstring = ConfigurationManager.ConnectionStrings["conn"].ConnectionString;
             SqlConnectionFactory scf = new SqlConnectionFactory(connstring);
             RHFMUnit hfmUnitRepo = new RHFMUnit(scf);
-            Report hfmr = new Report();
-            Dictionary<string, object> json = new Dictionary<string, object>();
-
-            hfmr = hfmUnitRepo.GetHFMReport(start_date, end_date);
+            Report hfmr = hfmUnitRepo.GetHFMReport(start_date, end_date);
             return Ok(hfmr);
         }
 

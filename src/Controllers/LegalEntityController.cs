@@ -22,10 +22,7 @@ namespace GLET_WebApi.Controllers
             var connstring = ConfigurationManager.ConnectionStrings["conn"].ConnectionString;
             SqlConnectionFactory scf = new SqlConnectionFactory(connstring);
             RLegalEntity leRepo = new RLegalEntity(scf);
-            List<LegalEntity> le = new List<LegalEntity>();
-            Dictionary<string, object> json = new Dictionary<string, object>();
-
-            le = leRepo.GetLEDashboard(period_id);
+            List<LegalEntity> le = leRepo.GetLEDashboard(period_id);
             return Ok(le);
         }
 
@@ -94,7 +91,7 @@ namespace GLET_WebApi.Controllers
                 }
                 else
                 {
-                    json.Add("MESSAGE", res.ToString());
+                    json.Add("MESSAGE", res);
                     json.Add("Success", false);
                 }
             }
@@ -218,10 +215,7 @@ namespace GLET_WebApi.Controllers
             var connstring = ConfigurationManager.ConnectionStrings["conn"].ConnectionString;
             SqlConnectionFactory scf = new SqlConnectionFactory(connstring);
             RLegalEntity leRepo = new RLegalEntity(scf);
-            Timeline les = new Timeline();
-            Dictionary<string, object> json = new Dictionary<string, object>();
-
-            les = leRepo.GetLETimelineByID(le_id, start_date, end_date);
+            Timeline les = leRepo.GetLETimelineByID(le_id, start_date, end_date);
             return Ok(les);
         }
 
@@ -250,10 +244,7 @@ namespace GLET_WebApi.Controllers
             var connstring = ConfigurationManager.ConnectionStrings["conn"].ConnectionString;
             SqlConnectionFactory scf = new SqlConnectionFactory(connstring);
             RLegalEntity leRepo = new RLegalEntity(scf);
-            Report ler = new Report();
-            Dictionary<string, object> json = new Dictionary<string, object>();
-
-            ler = leRepo.GetLEReport(start_date, end_date);
+            Report ler = leRepo.GetLEReport(start_date, end_date);
             return Ok(ler);
         }
 

@@ -33,7 +33,6 @@ namespace GLET_WebApi.Controllers
             var connstring = ConfigurationManager.ConnectionStrings["conn"].ConnectionString;
             SqlConnectionFactory scf = new SqlConnectionFactory(connstring);
             RLookups lookup = new RLookups(scf);
-            Dictionary<string, object> json = new Dictionary<string, object>();
             DashboardLookup jsonres = lookup.GetAdvancedFilter();
             return Ok(jsonres);
         }

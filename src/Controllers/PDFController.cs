@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Configuration;
 using System.IO;
@@ -27,9 +26,7 @@ namespace GLET_WebApi.Controllers
             LegalEntity LE = rLE.GetLegalEntityByID(LeId, PeriodId);
 
             List<LEOwnership> lstLEOwnership = rHT.GetHierarchyChartPdfByJuris(LeId, PeriodId);
-            ArrayList arrBenName = new ArrayList();
 
-            StreamWriter sw = null;
             PdfReader reader = null;
             FileStream fs = null;
 
@@ -58,8 +55,7 @@ namespace GLET_WebApi.Controllers
 
                 File.Copy(srcFilename, _destinationName);
 
-                string outputFile = _destinationName;
-                fs = new FileStream(outputFile, FileMode.Create);
+                fs = new FileStream(_destinationName, FileMode.Create);
                 PdfStamper stamper = new PdfStamper(reader, fs);
                 AcroFields fields = stamper.AcroFields;
 
@@ -124,14 +120,12 @@ namespace GLET_WebApi.Controllers
                 // Response.End() ends the request by aborting the thread once the PDF is written: that is no failure.
                 Thread.ResetAbort();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 return InternalServerError();
             }
             finally
             {
-                if (sw != null)
-                    sw.Close();
                 if (fs != null)
                     fs.Close();
                 if (reader != null)

@@ -16,13 +16,12 @@ namespace GLET_WebApi.Controllers
             string conno = ConfigurationManager.ConnectionStrings["conn"].ConnectionString;
             SqlConnectionFactory db = new SqlConnectionFactory(conno);
             RUser rU = new RUser(db);
-            Dictionary<string, object> dict = new Dictionary<string, object>();
             try
             {
                 rU.UpdateUser(user);
                 return Ok(true);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 return InternalServerError();
             }

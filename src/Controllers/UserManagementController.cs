@@ -18,10 +18,7 @@ namespace GLET_WebApi.Controllers
             SqlConnectionFactory db = new SqlConnectionFactory(conno);
             RUser rU = new RUser(db);
 
-            List<LUser> lstUser = new List<LUser>();
-            Dictionary<string, object> dict = new Dictionary<string, object>();
-
-            lstUser = rU.GetAllUserList();
+            List<LUser> lstUser = rU.GetAllUserList();
             return Ok(lstUser);
         }
 
@@ -32,9 +29,6 @@ namespace GLET_WebApi.Controllers
             SqlConnectionFactory db = new SqlConnectionFactory(conno);
             RUser rU = new RUser(db);
             LUser lstUser = rU.CheckUser(username);
-            Dictionary<string, object> dict = new Dictionary<string, object>();
-
-            lstUser = rU.CheckUser(username);
             return Ok(lstUser);
         }
 
@@ -45,7 +39,6 @@ namespace GLET_WebApi.Controllers
             SqlConnectionFactory db = new SqlConnectionFactory(conno);
             RUser rU = new RUser(db);
             string res = rU.ChangePassword(UserID, Password);
-            Dictionary<string, object> dict = new Dictionary<string, object>();
 
             return Ok(res == string.Empty);
         }

@@ -15,11 +15,7 @@ namespace GLET_WebApi.Controllers
             string conno = ConfigurationManager.ConnectionStrings["conn"].ConnectionString;
             SqlConnectionFactory db = new SqlConnectionFactory(conno);
             RUser rU = new RUser(db);
-            List<LRoles> lstRoles = new List<LRoles>();
-
-            Dictionary<string, object> dict = new Dictionary<string, object>();
-
-            lstRoles = rU.GetRoles();
+            List<LRoles> lstRoles = rU.GetRoles();
 
             return Ok(lstRoles);
         }

@@ -16,10 +16,7 @@ namespace GLET_WebApi.Controllers
             string conno = ConfigurationManager.ConnectionStrings["conn"].ConnectionString;
             SqlConnectionFactory db = new SqlConnectionFactory(conno);
             RWorkbook rW = new RWorkbook(db);
-            List<Workbook> lstWorkbook = new List<Workbook>();
-
-            Dictionary<string, object> dict = new Dictionary<string, object>();
-            lstWorkbook = rW.GetWorkbookDashboard(period_id);
+            List<Workbook> lstWorkbook = rW.GetWorkbookDashboard(period_id);
 
             return Ok(lstWorkbook);
         }
@@ -37,7 +34,7 @@ namespace GLET_WebApi.Controllers
             {
                 string workbook_id = rW.UpdateWorkbook(wo);
                 dict.Add("Success", true);
-                dict.Add("WORKBOOK_ID", workbook_id.ToString());
+                dict.Add("WORKBOOK_ID", workbook_id);
             }
             else
             {
