@@ -23,9 +23,9 @@ namespace GLET_WebApi.Controllers
             var connstring = ConfigurationManager.ConnectionStrings["conn"].ConnectionString;
             SqlConnectionFactory scf = new SqlConnectionFactory(connstring);
             RHFMUnit hfmUnitRepo = new RHFMUnit(scf);
-            List<HFMUnit> le = hfmUnitRepo.GetHFMUnitDashboard(period_id);
+            List<HFMUnit> hfmUnits = hfmUnitRepo.GetHFMUnitDashboard(period_id);
 
-            return Ok(le);
+            return Ok(hfmUnits);
         }
 
         /// <summary>
@@ -126,8 +126,8 @@ namespace GLET_WebApi.Controllers
             var connstring = ConfigurationManager.ConnectionStrings["conn"].ConnectionString;
             SqlConnectionFactory scf = new SqlConnectionFactory(connstring);
             RHFMUnit hfmUnitRepo = new RHFMUnit(scf);
-            Timeline hfmul = hfmUnitRepo.GetHFMTimeline(hfm_id, start_date, end_date);
-            return Ok(hfmul);
+            Timeline hfmTimeline = hfmUnitRepo.GetHFMTimeline(hfm_id, start_date, end_date);
+            return Ok(hfmTimeline);
         }
 
         /// <summary>

@@ -215,8 +215,8 @@ namespace GLET_WebApi.Controllers
             var connstring = ConfigurationManager.ConnectionStrings["conn"].ConnectionString;
             SqlConnectionFactory scf = new SqlConnectionFactory(connstring);
             RLegalEntity leRepo = new RLegalEntity(scf);
-            Timeline les = leRepo.GetLETimelineByID(le_id, start_date, end_date);
-            return Ok(les);
+            Timeline leTimeline = leRepo.GetLETimelineByID(le_id, start_date, end_date);
+            return Ok(leTimeline);
         }
 
         /// <summary>
@@ -228,9 +228,9 @@ namespace GLET_WebApi.Controllers
         {
             var connstring = ConfigurationManager.ConnectionStrings["conn"].ConnectionString;
             SqlConnectionFactory scf = new SqlConnectionFactory(connstring);
-            RLegalEntity DynamicFieldRepo = new RLegalEntity(scf);
+            RLegalEntity leRepo = new RLegalEntity(scf);
 
-            var attributes = DynamicFieldRepo.GetAttributes();
+            var attributes = leRepo.GetAttributes();
             return Ok(attributes);
         }
 

@@ -18,8 +18,8 @@ namespace GLET_WebApi.Controllers
             var connstring = ConfigurationManager.ConnectionStrings["conn"].ConnectionString;
             SqlConnectionFactory scf = new SqlConnectionFactory(connstring);
             RMappingDashboard mappingDashRepo = new RMappingDashboard(scf);
-            List<MappingDashboard> le = mappingDashRepo.GetMappingDashboard(jurisdiction, status, segment, branch, hfmUnit, workbook, periodId);
-            return Ok(le);
+            List<MappingDashboard> mappingDashboard = mappingDashRepo.GetMappingDashboard(jurisdiction, status, segment, branch, hfmUnit, workbook, periodId);
+            return Ok(mappingDashboard);
         }
     }
 }

@@ -28,8 +28,8 @@ namespace GLET_WebApi.Controllers
             string conno = ConfigurationManager.ConnectionStrings["conn"].ConnectionString;
             SqlConnectionFactory db = new SqlConnectionFactory(conno);
             RUser rU = new RUser(db);
-            LUser lstUser = rU.CheckUser(username);
-            return Ok(lstUser);
+            LUser user = rU.CheckUser(username);
+            return Ok(user);
         }
 
         [HttpGet]
